@@ -18,7 +18,7 @@ public partial class LoginPage : ContentPage
 
         if (result.bloggedIn)
         {
-            ((App)Microsoft.Maui.Controls.Application.Current).Login(userName: result.userName);
+            ((App)Microsoft.Maui.Controls.Application.Current).Login(_userName: result.userName);
         }
         else {
             // The error message is shown only when login fails.

@@ -90,11 +90,11 @@ namespace MyStock.ViewModels
             // Blocks on the token call with .Result. Task.Run moves the await onto a pool thread,
             // so the call does not need the caller's context to finish while the caller waits.
             theCall = Task.Run(async () => await StockTools.GetToken()).Result;
+            List<string> lstStockNames = new List<string>();
 
             try
             {
                 HttpClient _client = new HttpClient();
-                List<string> lstStockNames = new List<string>();
 
                 string URLString = StockTools.URL_Prefix + "OwnedStock";
                 URLString += "?secretKey=" + UITools.APISecretKey;
