@@ -1,6 +1,5 @@
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Maui;
-using MyStock.Shells;
+using MauiHost;
+using MyStock.Pages;
 using Xunit;
 
 // The app is one static Application, so the tests run one at a time.
@@ -11,10 +10,11 @@ namespace MyStock.Tests;
 public class StartTests
 {
     [Fact]
-    public void CreateMauiApp_OpensOnTheLoginShell()
+    public void Start_ShowsTheLoginPageWithItsUsers()
     {
-        var app = (App)MyStock.MauiProgram.CreateMauiApp().Services.GetRequiredService<IApplication>();
+        var host = new Host(TextWriter.Null);
 
-        Assert.IsType<LoginShell>(app.MainPage);
+        Assert.IsType<LoginPage>(host.Page);
+        Assert.Equal(new[] { "Alex", "Sam" }, host.Controls.OfType<Picker>().Single().Items);
     }
 }
