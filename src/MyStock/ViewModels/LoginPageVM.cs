@@ -20,6 +20,7 @@ public partial class LoginPageVM : ObservableObject {
         UserNames.Add("Alex"); 
         UserNames.Add("Sam"); 
         UserName = "Alex";
+        Password = "";
     }
 
     public async Task<UILoginData> Login() {

@@ -1,0 +1,35 @@
+using MauiHost;
+using Microsoft.AspNetCore.Builder;
+using StockPriceTools.Model;
+using StockService;
+
+namespace MyStock.Tests;
+
+/// <summary>The service stand-in, started in-process on a free loopback port with the app
+/// pointed at it, and the app started in the host.</summary>
+sealed class Session : IDisposable
+{
+    readonly WebApplication service = StockService.Service.Create("--urls", "http://127.0.0.1:0");
+    public Store Store => service.Services.GetRequiredService<Store>();
+    public Host Host { get; }
+
+    public Session()
+    {
+        Task.Run(() => service.StartAsync()).Wait();
+        StockTools.URL_Prefix = service.Urls.First() + "/";
+        Host = new Host(TextWriter.Null);
+    }
+
+    /// <summary>Logs Alex in through the Login page; with no password, nothing is typed.</summary>
+    public Session LogIn(string? password = "alex-pass")
+    {
+        if (password != null)
+        {
+            Host.Command("5 " + password);
+        }
+        Host.Command("6");
+        return this;
+    }
+
+    public void Dispose() => Task.Run(() => service.DisposeAsync().AsTask()).Wait();
+}
