@@ -1,6 +1,7 @@
 // Stand-in for the stock web service that MyStock calls at StockTools.URL_Prefix: the endpoints
 // and query parameters that the app sends, with its state kept in memory. The accounts it accepts
 // are in appsettings.json.
+using System.Globalization;
 using Newtonsoft.Json;
 using StockPriceTools.Model;
 
@@ -9,6 +10,14 @@ namespace StockService;
 public class Store
 {
     public HashSet<string> Tokens { get; } = new();
+    public List<Lot> Lots { get; } = new();
+}
+
+/// <summary>A purchase, and how much of it is not sold yet.</summary>
+public class Lot(UIStock purchase)
+{
+    public UIStock Purchase { get; } = purchase;
+    public double Left { get; set; } = purchase.purchaseVolume;
 }
 
 public static class Service
@@ -47,6 +56,44 @@ public static class Service
         app.MapGet("/Token", Login);
         app.MapGet("/UILogin", Login);
 
+        // Fills the error and answers true when the token is not one that Token issued.
+        bool Refused(string? token, UIErrorCode error)
+        {
+            if (token != null && store.Tokens.Contains(token))
+            {
+                return false;
+            }
+            error.errorCode = -2;
+            error.errorMessage = "Not logged in";
+            return true;
+        }
+
+        app.MapGet("/AddOwnedStock", (string? token, string market, string stockName, string purchasePrice, string purchaseVolume, string purchaseDate, string account, string owner) =>
+        {
+            var answer = new UIMyStock();
+            if (Refused(token, answer.error!))
+            {
+                return answer;
+            }
+            if (!double.TryParse(purchasePrice, out double price) || price <= 0 || !double.TryParse(purchaseVolume, out double volume) || volume <= 0)
+            {
+                answer.error!.errorCode = -5;
+                answer.error.errorMessage = "Price and volume must be positive numbers";
+                return answer;
+            }
+            var lot = new UIStock { market = market, stockName = stockName, purchasePrice = price, purchaseVolume = volume, purchaseDate = ParseDate(purchaseDate), account = account, owner = owner };
+            store.Lots.Add(new Lot(lot));
+            answer.stocks!.Add(lot);
+            return answer;
+        });
+
         return app;
+    }
+
+    // The date part before any space, as yyyy-MM-dd or in the current culture.
+    static DateTime ParseDate(string text)
+    {
+        string date = text.Split(' ')[0];
+        return DateTime.TryParseExact(date, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime day) ? day : DateTime.Parse(date, CultureInfo.CurrentCulture);
     }
 }

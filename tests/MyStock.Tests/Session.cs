@@ -31,5 +31,15 @@ sealed class Session : IDisposable
         return this;
     }
 
+    /// <summary>Buys through the Buy tab: account, owner, name, price, volume, then Save.</summary>
+    public Session Buy(string account, string owner, string name, string price, string volume)
+    {
+        foreach (string command in new[] { "tab Buy", "2 " + account, "4 " + owner, "6 " + name, "8 " + price, "10 " + volume, "14" })
+        {
+            Host.Command(command);
+        }
+        return this;
+    }
+
     public void Dispose() => Task.Run(() => service.DisposeAsync().AsTask()).Wait();
 }
