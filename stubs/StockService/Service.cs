@@ -11,6 +11,7 @@ public class Store
 {
     public HashSet<string> Tokens { get; } = new();
     public List<Lot> Lots { get; } = new();
+    public List<UISoldStock> Sales { get; } = new();
 }
 
 /// <summary>A purchase, and how much of it is not sold yet.</summary>
@@ -87,8 +88,56 @@ public static class Service
             return answer;
         });
 
+        app.MapGet("/OwnedStock", (string? token, bool bGetAll, string? stockName, string owner, string account) =>
+        {
+            var answer = new UIMyStock();
+            if (Refused(token, answer.error!))
+            {
+                return answer;
+            }
+            foreach (Lot lot in Held(owner, account).Where(lot => bGetAll || lot.Purchase.stockName == stockName))
+            {
+                UIStock stock = Part(lot.Purchase, lot.Left);
+                stock.sellAdvice = Math.Round(lot.Purchase.purchasePrice * 1.1, 2);
+                answer.stocks!.Add(stock);
+            }
+            return answer;
+        });
+
+        // Sells from the owner's and account's lots of the stock, oldest first.
+        app.MapGet("/SellStock", (string? token, string stockName, string sellPrice, string sellVolume, string sellDate, string account, string owner) =>
+        {
+            var answer = new UIMyStock();
+            if (Refused(token, answer.error!))
+            {
+                return answer;
+            }
+            List<Lot> lots = Held(owner, account).Where(lot => lot.Purchase.stockName == stockName).OrderBy(lot => lot.Purchase.purchaseDate).ToList();
+            double volume = double.Parse(sellVolume);
+            if (volume > lots.Sum(lot => lot.Left))
+            {
+                answer.error!.errorCode = -6;
+                answer.error.errorMessage = $"{owner} {account} holds {lots.Sum(lot => lot.Left)} of {stockName}";
+                return answer;
+            }
+            foreach (Lot lot in lots.TakeWhile(_ => volume > 0))
+            {
+                double taken = Math.Min(volume, lot.Left);
+                lot.Left -= taken;
+                volume -= taken;
+                answer.stocks!.Add(Part(lot.Purchase, taken));
+                store.Sales.Add(new UISoldStock { market = lot.Purchase.market, stockName = stockName, account = account, owner = owner, purchasePrice = lot.Purchase.purchasePrice, sellPrice = double.Parse(sellPrice), purchaseVolume = taken, sellVolume = taken, purchaseDate = lot.Purchase.purchaseDate, sellDate = ParseDate(sellDate) });
+            }
+            return answer;
+        });
+
+        IEnumerable<Lot> Held(string owner, string account) => store.Lots.Where(lot => lot.Left > 0 && lot.Purchase.owner == owner && lot.Purchase.account == account);
+
         return app;
     }
+
+    // A copy of the purchase with another volume.
+    static UIStock Part(UIStock purchase, double volume) => new UIStock { market = purchase.market, stockName = purchase.stockName, purchasePrice = purchase.purchasePrice, purchaseVolume = volume, purchaseDate = purchase.purchaseDate, account = purchase.account, owner = purchase.owner };
 
     // The date part before any space, as yyyy-MM-dd or in the current culture.
     static DateTime ParseDate(string text)

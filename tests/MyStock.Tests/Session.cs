@@ -41,5 +41,8 @@ sealed class Session : IDisposable
         return this;
     }
 
+    /// <summary>Control N of the page, numbered as the host prints it.</summary>
+    public T Control<T>(int n) where T : View => (T)Host.Controls[n - 1];
+
     public void Dispose() => Task.Run(() => service.DisposeAsync().AsTask()).Wait();
 }

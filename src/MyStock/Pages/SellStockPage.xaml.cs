@@ -71,6 +71,11 @@ public partial class SellStockPage : ContentPage
         await ((SellStockPageVM)(this.BindingContext)).OnAccountChanged();
     }
 
+    private async void Show_Clicked(object? sender, EventArgs e)
+    {
+        await DisplayAlert("Sell Details", await ((SellStockPageVM)(this.BindingContext)).ShowClicked(), "OK");
+    }
+
     private async void Sell_Clicked(object? sender, EventArgs e)
     {
         UISoldStock soldStock = await ((SellStockPageVM)(this.BindingContext)).Sell();

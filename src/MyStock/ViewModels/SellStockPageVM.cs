@@ -74,13 +74,14 @@ namespace MyStock.ViewModels
             // one pair after another.
             MyStocks = new List<Model.ValidStocks>();
 
-            // These five owner/account pairs are the only ones cached. Any other selection finds
-            // no entry and shows an empty stock list.
-            LoadMyStocks("Seldenor", "NonReg");
-            LoadMyStocks("Seldenor", "USDNonReg");
-            LoadMyStocks("Seldenor", "TFSA");
-            LoadMyStocks("Tallano", "TFSA");
-            LoadMyStocks("Joint", "NonReg");
+            // Caches each owner and account pair that the pickers offer.
+            foreach (string owner in new Model.ValidOwners().validOwners)
+            {
+                foreach (string account in new Model.ValidAccounts().validAccounts)
+                {
+                    LoadMyStocks(owner, account);
+                }
+            }
         }
 
         private void LoadMyStocks(string owner, string account)
@@ -392,7 +393,7 @@ namespace MyStock.ViewModels
         /// with "&amp;market=".
         /// </summary>
         [RelayCommand]
-        private async Task<string> ShowClicked()
+        public async Task<string> ShowClicked()
         {
             UILoginData theCall = await StockTools.GetToken();
             string URLString = StockTools.URL_Prefix + "SellStock";
@@ -531,9 +532,9 @@ namespace MyStock.ViewModels
                     }
                     else
                     {
-                        // The server's errorCode is not copied here, so retVal.error.errorCode
-                        // keeps its default. A null error object from the server throws inside the
-                        // try block and ends up as -10.
+                        // A null error object from the server throws inside the try block and
+                        // ends up as -10.
+                        retVal.error.errorCode = sellResults.error.errorCode;
                         retVal.error.errorMessage = "saving " + SelectedStock + ": " + sellResults.error.errorMessage;
                     }
                 }
