@@ -12,6 +12,7 @@ public class Store
     public HashSet<string> Tokens { get; } = new();
     public List<Lot> Lots { get; } = new();
     public List<UISoldStock> Sales { get; } = new();
+    public List<UIDividend> Dividends { get; } = new();
 }
 
 /// <summary>A purchase, and how much of it is not sold yet.</summary>
@@ -128,6 +129,31 @@ public static class Service
                 answer.stocks!.Add(Part(lot.Purchase, taken));
                 store.Sales.Add(new UISoldStock { market = lot.Purchase.market, stockName = stockName, account = account, owner = owner, purchasePrice = lot.Purchase.purchasePrice, sellPrice = double.Parse(sellPrice), purchaseVolume = taken, sellVolume = taken, purchaseDate = lot.Purchase.purchaseDate, sellDate = ParseDate(sellDate) });
             }
+            return answer;
+        });
+
+        app.MapGet("/AddDividend", (string? token, string market, string stockName, string dividend, string dividendDate, string account, string owner) =>
+        {
+            var answer = new UIDividend { Market = market, StockName = stockName, Account = account, Owner = owner };
+            if (Refused(token, answer.Error!))
+            {
+                return answer;
+            }
+            if (!double.TryParse(dividend, out double amount) || amount <= 0)
+            {
+                answer.Error!.errorCode = -5;
+                answer.Error.errorMessage = "The dividend must be a positive number";
+                return answer;
+            }
+            if (!Held(owner, account).Any(lot => lot.Purchase.stockName == stockName))
+            {
+                answer.Error!.errorCode = -6;
+                answer.Error.errorMessage = $"{owner} {account} does not hold {stockName}";
+                return answer;
+            }
+            answer.Dividend = amount;
+            answer.DividendDate = ParseDate(dividendDate);
+            store.Dividends.Add(answer);
             return answer;
         });
 
