@@ -157,6 +157,36 @@ public static class Service
             return answer;
         });
 
+        // Realised profit per ISO week, from the first sale's week to the current one.
+        app.MapGet("/GetROR", (string? token) =>
+        {
+            var answer = new UIROR();
+            if (Refused(token, answer.error!))
+            {
+                return answer;
+            }
+            for (DateTime week = WeekOf(store.Sales.Select(sale => sale.sellDate).Append(DateTime.Today).Min()); week <= DateTime.Today; week = week.AddDays(7))
+            {
+                double earning = store.Sales.Where(sale => WeekOf(sale.sellDate) == week).Sum(sale => (sale.sellPrice - sale.purchasePrice) * sale.sellVolume);
+                answer.WeeklyEarnings.Add(new WeeklyEarningVal(ISOWeek.GetYear(week), ISOWeek.GetWeekOfYear(week), earning));
+            }
+            return answer;
+        });
+
+        app.MapGet("/ListTrans", (string? token, string reviewDate) =>
+        {
+            var answer = new UIStockTrans();
+            if (Refused(token, answer.error!))
+            {
+                return answer;
+            }
+            DateTime since = ParseDate(reviewDate);
+            answer.dividends = store.Dividends.Where(dividend => dividend.DividendDate >= since).OrderBy(dividend => dividend.DividendDate).ToList();
+            answer.stocks = store.Lots.Select(lot => lot.Purchase).Where(purchase => purchase.purchaseDate >= since).OrderBy(purchase => purchase.purchaseDate).ToList();
+            answer.soldStocks = store.Sales.Where(sale => sale.sellDate >= since).OrderBy(sale => sale.sellDate).ToList();
+            return answer;
+        });
+
         IEnumerable<Lot> Held(string owner, string account) => store.Lots.Where(lot => lot.Left > 0 && lot.Purchase.owner == owner && lot.Purchase.account == account);
 
         return app;
@@ -164,6 +194,9 @@ public static class Service
 
     // A copy of the purchase with another volume.
     static UIStock Part(UIStock purchase, double volume) => new UIStock { market = purchase.market, stockName = purchase.stockName, purchasePrice = purchase.purchasePrice, purchaseVolume = volume, purchaseDate = purchase.purchaseDate, account = purchase.account, owner = purchase.owner };
+
+    // The Monday that starts the day's ISO week.
+    static DateTime WeekOf(DateTime day) => ISOWeek.ToDateTime(ISOWeek.GetYear(day), ISOWeek.GetWeekOfYear(day), DayOfWeek.Monday);
 
     // The date part before any space, as yyyy-MM-dd or in the current culture.
     static DateTime ParseDate(string text)

@@ -41,6 +41,17 @@ sealed class Session : IDisposable
         return this;
     }
 
+    /// <summary>Calls the service stand-in directly, with a token of the app's own.</summary>
+    public Session Call(string endpoint, string query)
+    {
+        Task.Run(async () =>
+        {
+            string token = (await StockTools.GetToken())!.token;
+            (await new HttpClient().GetAsync($"{StockTools.URL_Prefix}{endpoint}?secretKey={UITools.APISecretKey}&token={token}&{query}")).EnsureSuccessStatusCode();
+        }).Wait();
+        return this;
+    }
+
     /// <summary>Control N of the page, numbered as the host prints it.</summary>
     public T Control<T>(int n) where T : View => (T)Host.Controls[n - 1];
 
