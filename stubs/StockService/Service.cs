@@ -1,6 +1,6 @@
-// Stand-in for the stock web service that MyStock calls at StockTools.URL_Prefix: the endpoints
-// and query parameters that the app sends, with its state kept in memory. The accounts it accepts
-// are in appsettings.json.
+// Stand-in for the stock web service that MyStock calls at StockTools.URL_Prefix, and for its mail
+// script: the endpoints and query parameters that the app sends, with its state kept in memory.
+// The accounts it accepts are in appsettings.json.
 using System.Globalization;
 using Newtonsoft.Json;
 using StockPriceTools.Model;
@@ -13,6 +13,7 @@ public class Store
     public List<Lot> Lots { get; } = new();
     public List<UISoldStock> Sales { get; } = new();
     public List<UIDividend> Dividends { get; } = new();
+    public List<Data2> Outbox { get; } = new();
 }
 
 /// <summary>A purchase, and how much of it is not sold yet.</summary>
@@ -185,6 +186,17 @@ public static class Service
             answer.stocks = store.Lots.Select(lot => lot.Purchase).Where(purchase => purchase.purchaseDate >= since).OrderBy(purchase => purchase.purchaseDate).ToList();
             answer.soldStocks = store.Sales.Where(sale => sale.sellDate >= since).OrderBy(sale => sale.sellDate).ToList();
             return answer;
+        });
+
+        app.MapPost("/php/SendMailMessage.php", (Data2 mail) =>
+        {
+            if (mail.data == null)
+            {
+                return Results.BadRequest();
+            }
+            store.Outbox.Add(mail);
+            Console.WriteLine($"Mail to {mail.data.username}: {mail.data.subject}: {mail.data.message}");
+            return Results.Ok();
         });
 
         IEnumerable<Lot> Held(string owner, string account) => store.Lots.Where(lot => lot.Left > 0 && lot.Purchase.owner == owner && lot.Purchase.account == account);

@@ -69,6 +69,7 @@ namespace StockPriceTools.Model
     {
         public static string URL_Prefix = "https://stocktools.stockservice.example/";
         public static string RPT_URL_Prefix = "https://stockreporting.stockservice.example/";
+        public static string MAIL_URL = "https://www.stockservice.example/php/SendMailMessage.php";
 
 
 
@@ -133,7 +134,6 @@ namespace StockPriceTools.Model
         {
             try
             {
-                string LOGIN_URL = "https://www.stockservice.example/php/SendMailMessage.php";
                 HttpClient _client = new HttpClient();
 
                 var emailData = new Data2();
@@ -145,7 +145,7 @@ namespace StockPriceTools.Model
                 var jsonData = JsonConvert.SerializeObject(emailData);
                 var content = new StringContent(jsonData, Encoding.UTF8, "application/json");
                 var responseTask = Task.Run(async () => await _client.PostAsync(
-                 LOGIN_URL,
+                 MAIL_URL,
                  content));
 
                 var response = responseTask.Result;
