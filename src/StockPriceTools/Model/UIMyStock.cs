@@ -377,7 +377,7 @@ namespace StockPriceTools.Model
             BuyDate = dbuyDate;
             AdviceDate= adate;
             BuyAdvice = sbuyAdvice;
-            YesterdayHigh = 0.0;
+            YesterdayHigh = dhighPrice;
             Outlook = 0.0;
         }
     }
