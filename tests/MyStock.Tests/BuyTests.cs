@@ -20,6 +20,17 @@ public class BuyTests
     }
 
     [Fact]
+    public void Save_SendsTheDateWhateverTheCulture()
+    {
+        using var session = new Session("sk-SK").LogIn();
+        session.Host.Command("13 2026-03-15");
+
+        session.Buy("NonReg", "Joint", "ABC", "12", "100");
+
+        Assert.Equal(new DateTime(2026, 3, 15), Assert.Single(session.Store.Lots).Purchase.purchaseDate);
+    }
+
+    [Fact]
     public void JointTfsa_IsWarnedAndRefused()
     {
         using var session = new Session().LogIn();
@@ -47,6 +58,7 @@ public class BuyTests
     [Theory]
     [InlineData("", "12.5", "Error: Stock Name required")]
     [InlineData("ABC", "-5", "Error: Price and volume must be positive numbers")]
+    [InlineData("ABC", "", "Error: Price and Volume must be numbers")]
     public void MissingNameOrNegativePrice_IsRefused(string name, string price, string alert)
     {
         using var session = new Session().LogIn();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using MauiHost;
 using Microsoft.AspNetCore.Builder;
 using StockPriceTools.Model;
@@ -13,8 +14,13 @@ sealed class Session : IDisposable
     public Store Store => service.Services.GetRequiredService<Store>();
     public Host Host { get; }
 
-    public Session()
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
+    /// <summary>With a culture's name, the app runs as on a device set to that culture until
+    /// the session ends.</summary>
+    public Session(string? cultureName = null)
     {
+        CultureInfo.CurrentCulture = cultureName == null ? culture : new CultureInfo(cultureName);
         Task.Run(() => service.StartAsync()).Wait();
         StockTools.URL_Prefix = service.Urls.First() + "/";
         Host = new Host(TextWriter.Null);
@@ -55,5 +61,9 @@ sealed class Session : IDisposable
     /// <summary>Control N of the page, numbered as the host prints it.</summary>
     public T Control<T>(int n) where T : View => (T)Host.Controls[n - 1];
 
-    public void Dispose() => Task.Run(() => service.DisposeAsync().AsTask()).Wait();
+    public void Dispose()
+    {
+        Task.Run(() => service.DisposeAsync().AsTask()).Wait();
+        CultureInfo.CurrentCulture = culture;
+    }
 }

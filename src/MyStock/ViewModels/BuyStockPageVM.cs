@@ -69,7 +69,13 @@ namespace MyStock.ViewModels
                     return retVal;
                 }
             }
-            if(Convert.ToDouble(StockPrice) > Convert.ToDouble(StockVolume))
+            if(!double.TryParse(StockPrice, out double dPrice) || !double.TryParse(StockVolume, out double dVolume))
+            {
+                retVal.error.errorCode = -12;
+                retVal.error.errorMessage = "Price and Volume must be numbers";
+                return retVal;
+            }
+            if(dPrice > dVolume)
             {
                 // SmallVolume only waives the price-above-volume check; with it set, the purchase
                 // proceeds to the name check.
@@ -101,12 +107,10 @@ namespace MyStock.ViewModels
                 {
                     theURL += "&market=TSE";
                 }
-                theURL += "&stockName=" + StockName;
+                theURL += "&stockName=" + Uri.EscapeDataString(StockName);
                 theURL += "&purchasePrice=" + StockPrice;
                 theURL += "&purchaseVolume=" + StockVolume;
-                // Keeps only the first ten characters of the culture-formatted date, so the date
-                // part the service receives depends on the device's date format.
-                theURL += "&purchaseDate=" + PurchaseDate.Date.ToString().Substring(0, 10);
+                theURL += "&purchaseDate=" + PurchaseDate.Date.ToString("yyyy-MM-dd");
                 theURL += "&account=" + SelectedAccount;
                 theURL += "&owner=" + SelectedOwner;
 
@@ -132,7 +136,7 @@ namespace MyStock.ViewModels
                     else
                     {
                         // -3 marks request, transport and missing-name failures, while -12 marks
-                        // the owner, account and volume rules above.
+                        // the owner, account, number and volume rules above.
                         retVal.error.errorCode = -3;
                         retVal.error.errorMessage = response.StatusCode.ToString();
                     }

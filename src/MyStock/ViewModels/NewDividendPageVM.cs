@@ -49,7 +49,7 @@ namespace MyStock.ViewModels
                 {
                     theURL += "&market=TSE";
                 }
-                theURL += "&stockName=" + StockName;
+                theURL += "&stockName=" + Uri.EscapeDataString(StockName);
                 theURL += "&dividend=" + Dividend;
                 theURL += "&dividendDate=" + DividendDate.ToString("yyyy-MM-dd");
                 theURL += "&account=" + SelectedAccount;
