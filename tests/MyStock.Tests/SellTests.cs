@@ -27,6 +27,8 @@ public class SellTests
     [Theory]
     [InlineData("", "10", 0, "Error: A Stock sell price must be entered")]
     [InlineData("15", "0", 0, "Error: A Stock sell volume must be entered")]
+    [InlineData("abc", "10", 0, "Error: A Stock sell price must be entered")]
+    [InlineData("15", "ten", 0, "Error: A Stock sell volume must be entered")]
     [InlineData("15", "10", -2, "Error: A sell date must be current")]
     [InlineData("15", "500", 0, "Error: saving ABC: Joint NonReg holds 100 of ABC")]
     public void ChecksAndRefusals_ShowAsErrors(string price, string volume, int years, string alert)
@@ -40,6 +42,33 @@ public class SellTests
 
         Assert.Equal(alert, session.Host.Alerts[^1]);
         Assert.Equal(100, session.Store.Lots.Single().Left);
+    }
+
+    [Fact]
+    public void Save_SpanningTwoLots_ReportsTheWholeSale()
+    {
+        using var session = new Session().LogIn().Buy("NonReg", "Joint", "ABC", "10", "100").Buy("NonReg", "Joint", "ABC", "12", "100");
+
+        foreach (string command in new[] { "tab Sell", "10 15", "12 150", "16" })
+        {
+            session.Host.Command(command);
+        }
+
+        Assert.Equal("Success: Sold 150 shares of ABC for $15 on " + DateTime.Now.ToString("d") + " earned $650", session.Host.Alerts[^1]);
+        Assert.Equal(new[] { 0.0, 50 }, session.Store.Lots.Select(lot => lot.Left));
+    }
+
+    [Fact]
+    public void Save_SendsTheDateWhateverTheCulture()
+    {
+        using var session = new Session("sk-SK").LogIn().Buy("NonReg", "Joint", "ABC", "12", "100");
+
+        foreach (string command in new[] { "tab Sell", "10 15", "12 50", "16" })
+        {
+            session.Host.Command(command);
+        }
+
+        Assert.Equal(DateTime.Today, Assert.Single(session.Store.Sales).sellDate);
     }
 
     [Fact]

@@ -334,7 +334,7 @@ namespace MyStock.ViewModels
             }
             else
             {
-                URLString += "&stockName=" + SelectedStock;
+                URLString += "&stockName=" + Uri.EscapeDataString(SelectedStock);
             }
             URLString += "&userName=" + theApp.LoginName();
             URLString += "&owner=" + SelectedOwner;
@@ -354,8 +354,6 @@ namespace MyStock.ViewModels
                     var content = await response.Content.ReadAsStringAsync();
                     UIMyStock stocks = JsonConvert.DeserializeObject<UIMyStock>(content) ?? new UIMyStock();
 
-                    // A non-success HTTP status leaves retVal at its defaults, so the caller sees
-                    // the same result as for a successful lookup.
                     if (stocks.error.errorCode == 0)
                     {
                         foreach (UIStock currStock in stocks.stocks)
@@ -376,6 +374,11 @@ namespace MyStock.ViewModels
                         retVal.errorCode = stocks.error.errorCode;
                         retVal.errorMessage = stocks.error.errorMessage;
                     }
+                }
+                else
+                {
+                    retVal.errorCode = -11;
+                    retVal.errorMessage = response.StatusCode.ToString();
                 }
             }
             catch (Exception err)
@@ -411,9 +414,7 @@ namespace MyStock.ViewModels
             URLString += "&stockName=" + SelectedStock;
             URLString += "&sellPrice=" + SellPrice;
             URLString += "&sellVolume=" + SellVolume;
-            // Takes the first 10 characters of the culture-formatted date, so the result depends
-            // on the device culture. For example, "3/5/2024 12:00:00 AM" becomes "3/5/2024 1".
-            URLString += "&sellDate=" + SellDate.Date.ToString().Substring(0,10); ;
+            URLString += "&sellDate=" + SellDate.Date.ToString("yyyy-MM-dd"); ;
             URLString += "&account=" + SelectedAccount;
             URLString += "&owner=" + SelectedOwner;
             
@@ -429,9 +430,7 @@ namespace MyStock.ViewModels
 
             HttpClient _client = new HttpClient();
 
-            // This check catches only null. An empty SelectedStock passes and is sent as an empty
-            // stockName.
-            if (SelectedStock == null)
+            if (string.IsNullOrEmpty(SelectedStock))
             {
                 retVal.error.errorCode = -1;
                 retVal.error.errorMessage = "A Stock must be selected";
@@ -445,7 +444,7 @@ namespace MyStock.ViewModels
                 return retVal;
             }
 
-            if (Convert.ToDouble(SellPrice) < 0.01)
+            if (!double.TryParse(SellPrice, out double dSellPrice) || dSellPrice < 0.01)
             {
                 retVal.error.errorCode = -1;
                 retVal.error.errorMessage = "A Stock sell price must be entered";
@@ -459,7 +458,7 @@ namespace MyStock.ViewModels
                 return retVal;
             }
 
-            if (Convert.ToDouble(SellVolume) < 0.01)
+            if (!double.TryParse(SellVolume, out double dSellVolume) || dSellVolume < 0.01)
             {
                 retVal.error.errorCode = -1;
                 retVal.error.errorMessage = "A Stock sell volume must be entered";
@@ -487,10 +486,10 @@ namespace MyStock.ViewModels
                 URLString += "&market=" + "TSE";
             }
 
-            URLString += "&stockName=" + SelectedStock;
+            URLString += "&stockName=" + Uri.EscapeDataString(SelectedStock);
             URLString += "&sellPrice=" + SellPrice;
             URLString += "&sellVolume=" + SellVolume;
-            URLString += "&sellDate=" + SellDate.Date.ToString().Substring(0, 10); ;
+            URLString += "&sellDate=" + SellDate.Date.ToString("yyyy-MM-dd"); ;
             URLString += "&account=" + SelectedAccount;
             URLString += "&owner=" + SelectedOwner;
 
@@ -520,8 +519,10 @@ namespace MyStock.ViewModels
                         retVal.stockName = sellResults.stocks[0].stockName;
                         retVal.market = sellResults.stocks[0].market;
                         retVal.purchaseDate = sellResults.stocks[0].purchaseDate;
-                        retVal.purchasePrice = sellResults.stocks[0].purchasePrice;
-                        retVal.purchaseVolume = sellResults.stocks[0].purchaseVolume;
+                        // A sale that spans several lots reports their total volume at their
+                        // volume-weighted purchase price.
+                        retVal.purchaseVolume = sellResults.stocks.Sum(o => o.purchaseVolume);
+                        retVal.purchasePrice = sellResults.stocks.Sum(o => o.purchasePrice * o.purchaseVolume) / retVal.purchaseVolume;
                         retVal.sellPrice = Convert.ToDouble(SellPrice);
                         retVal.sellVolume = Convert.ToDouble(SellVolume);
                         retVal.sellDate = SellDate;
