@@ -27,7 +27,6 @@ namespace MyStock.ViewModels
         {
             // Initialzie Lists and Selected Items
             ValidAccounts accounts = new ValidAccounts();
-            ValidMarkets markets = new ValidMarkets();
             ValidOwners owners = new ValidOwners();
             OwnerList = owners.validOwners;
             // Starts on Joint with NonReg, a pairing the checks in Buy accept.
@@ -89,8 +88,7 @@ namespace MyStock.ViewModels
             //Check for required
             if (StockName != "" && StockName != null)
             {
-                UILoginData theL = new UILoginData();
-                theL = await StockPriceTools.Model.StockTools.GetToken();
+                UILoginData theL = await StockPriceTools.Model.StockTools.GetToken();
                 
                 string theURL = StockPriceTools.Model.StockTools.URL_Prefix + "AddOwnedStock";
 

@@ -53,7 +53,6 @@ namespace MyStock.ViewModels
         {
             Model.ValidAccounts validAccounts = new Model.ValidAccounts();
             Model.ValidOwners validOwners = new Model.ValidOwners();
-            Model.ValidMarkets validMarkets = new Model.ValidMarkets();
 
             MyStocks = new List<Model.ValidStocks>();
 
@@ -87,11 +86,9 @@ namespace MyStock.ViewModels
         private void LoadMyStocks(string owner, string account)
         {
             Model.ValidStocks validStocks = new Model.ValidStocks(owner, account);
-            UILoginData theCall = new UILoginData();
             // Blocks on the token call with .Result. Task.Run moves the await onto a pool thread,
             // so the call does not need the caller's context to finish while the caller waits.
-            theCall = Task.Run(async () => await StockTools.GetToken()).Result;
-            List<string> lstStockNames = new List<string>();
+            UILoginData theCall = Task.Run(async () => await StockTools.GetToken()).Result;
 
             try
             {
@@ -106,10 +103,6 @@ namespace MyStock.ViewModels
                 URLString += "&stockName=X";
                 URLString += "&owner=" + owner;
                 URLString += "&account=" + account;
-
-
-                Model.TickerItem tickerItem = new Model.TickerItem();
-
 
                 Uri uri = new Uri(string.Format(URLString, string.Empty));
                 try
@@ -135,7 +128,7 @@ namespace MyStock.ViewModels
 
                             foreach (UIStock currStock in stocks.stocks)
                             {
-                                tickerItem = new Model.TickerItem();
+                                Model.TickerItem tickerItem = new Model.TickerItem();
                                 tickerItem.market = currStock.market;
                                 tickerItem.tickerSymbol = currStock.stockName;
                                 tickerItem.volume = currStock.purchaseVolume;
@@ -212,12 +205,12 @@ namespace MyStock.ViewModels
                         }
                     }
                 }
-                catch { lstStockNames = new List<string>(); }
+                catch { }
                 // The entry is added even when the request fails or returns an error code, so the
                 // pair is still found later, with an empty stock list.
                 MyStocks.Add(validStocks);
             }
-            catch { lstStockNames = new List<string>(); }
+            catch { }
         }
 
         /// <summary>
@@ -339,10 +332,6 @@ namespace MyStock.ViewModels
             URLString += "&userName=" + theApp.LoginName();
             URLString += "&owner=" + SelectedOwner;
             URLString += "&account=" + SelectedAccount;
-
-
-            Model.TickerItem tickerItem = new Model.TickerItem();
-
 
             Uri uri = new Uri(string.Format(URLString, string.Empty));
             try
@@ -508,14 +497,6 @@ namespace MyStock.ViewModels
 
                     if (sellResults.error?.errorCode == 0)
                     {
-                        // Uses only the first returned record and multiplies by its
-                        // purchaseVolume, not SellVolume. For example, selling at 12 against a
-                        // purchase price of 10 and a volume of 50 gives 100. The value is
-                        // formatted but not stored in retVal.
-                        double dProfit = (Convert.ToDouble(SellPrice) - sellResults.stocks[0].purchasePrice) * sellResults.stocks[0].purchaseVolume;
-
-                        // With "#.##", a zero profit formats as "" and 3.456 formats as "3.46".
-                        string sProfitLoss = dProfit.ToString("#.##");
                         retVal.stockName = sellResults.stocks[0].stockName;
                         retVal.market = sellResults.stocks[0].market;
                         retVal.purchaseDate = sellResults.stocks[0].purchaseDate;

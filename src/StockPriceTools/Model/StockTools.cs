@@ -94,9 +94,7 @@ namespace StockPriceTools.Model
 
             String tmpUrl = Url + "?secretKey=" + UITools.APISecretKey + "&loginDetails=" + sBody;
 
-            var RequestUrlString = "";
-
-            RequestUrlString = String.Format(tmpUrl, string.Empty);
+            var RequestUrlString = String.Format(tmpUrl, string.Empty);
 
             Uri RequestUri = new Uri(RequestUrlString);
 
