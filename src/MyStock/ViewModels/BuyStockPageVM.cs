@@ -88,12 +88,12 @@ namespace MyStock.ViewModels
             //Check for required
             if (StockName != "" && StockName != null)
             {
-                UILoginData theL = await StockPriceTools.Model.StockTools.GetToken();
+                UILoginData loginData = await StockPriceTools.Model.StockTools.GetToken();
                 
                 string theURL = StockPriceTools.Model.StockTools.URL_Prefix + "AddOwnedStock";
 
                 theURL += "?secretKey=" + UITools.APISecretKey;
-                theURL += "&token=" + theL.token;
+                theURL += "&token=" + loginData.token;
 
                 // The market comes from the account alone: USDNonReg goes to DOW, every other
                 // account to TSE.

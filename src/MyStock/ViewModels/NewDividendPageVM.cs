@@ -34,12 +34,12 @@ namespace MyStock.ViewModels
             //Check for required
             if (StockName != "" && StockName != null)
             {
-                UILoginData theL = await StockTools.GetToken();
+                UILoginData loginData = await StockTools.GetToken();
 
                 string theURL = StockTools.URL_Prefix + "AddDividend";
 
                 theURL += "?secretKey=" + UITools.APISecretKey;
-                theURL += "&token=" + theL.token;
+                theURL += "&token=" + loginData.token;
 
                 if (SelectedAccount == "USDNonReg")
                 {

@@ -88,7 +88,7 @@ namespace MyStock.ViewModels
             Model.ValidStocks validStocks = new Model.ValidStocks(owner, account);
             // Blocks on the token call with .Result. Task.Run moves the await onto a pool thread,
             // so the call does not need the caller's context to finish while the caller waits.
-            UILoginData theCall = Task.Run(async () => await StockTools.GetToken()).Result;
+            UILoginData loginData = Task.Run(async () => await StockTools.GetToken()).Result;
 
             try
             {
@@ -96,7 +96,7 @@ namespace MyStock.ViewModels
 
                 string URLString = StockTools.URL_Prefix + "OwnedStock";
                 URLString += "?secretKey=" + UITools.APISecretKey;
-                URLString += "&token=" + theCall.token;
+                URLString += "&token=" + loginData.token;
                 URLString += "&bGetAll=" + "true";
                 URLString += "&bGetSold=" + "false";
                 // "X" is sent as the stock name here, alongside bGetAll=true.
@@ -303,7 +303,7 @@ namespace MyStock.ViewModels
             UIErrorCode retVal = new UIErrorCode();
             // The token is fetched before the empty-stock check, so a request for it happens even
             // when the method returns -12 straight away.
-            UILoginData theCall = await StockTools.GetToken();
+            UILoginData loginData = await StockTools.GetToken();
             
             if (SelectedStock == null || SelectedStock == "")
             {
@@ -316,7 +316,7 @@ namespace MyStock.ViewModels
             
             string URLString = StockTools.URL_Prefix + "OwnedStock";
             URLString += "?secretKey=" + UITools.APISecretKey;
-            URLString += "&token=" + theCall.token;
+            URLString += "&token=" + loginData.token;
             URLString += "&bGetAll=" + "true";
             URLString += "&bGetSold=" + "false";
             // After the check above, SelectedStock can no longer be empty here, so the "T" branch
@@ -387,7 +387,7 @@ namespace MyStock.ViewModels
         [RelayCommand]
         public async Task<string> ShowClicked()
         {
-            UILoginData theCall = await StockTools.GetToken();
+            UILoginData loginData = await StockTools.GetToken();
             string URLString = StockTools.URL_Prefix + "SellStock";
 
             // Only USDNonReg is sent with market DOW; every other account is sent with TSE.
@@ -415,7 +415,7 @@ namespace MyStock.ViewModels
             //Validate all information
 
             UISoldStock retVal = new UISoldStock();
-            UILoginData theCall = await StockTools.GetToken();
+            UILoginData loginData = await StockTools.GetToken();
 
             HttpClient _client = new HttpClient();
 
@@ -464,7 +464,7 @@ namespace MyStock.ViewModels
             
             string URLString = StockTools.URL_Prefix + "SellStock";
             URLString += "?secretKey=" + UITools.APISecretKey;
-            URLString += "&token=" + theCall.token;
+            URLString += "&token=" + loginData.token;
 
             if (SelectedAccount == "USDNonReg")
             {
