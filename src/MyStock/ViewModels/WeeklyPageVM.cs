@@ -52,31 +52,31 @@ namespace MyStock.ViewModels
     public async Task<UIErrorCode> LoadActivity()
     {
       UIErrorCode retVal = new UIErrorCode();
-      UIROR DP = new UIROR();
-      var rtoken = await StockTools.GetToken();
+      UIROR ror = new UIROR();
+      var loginData = await StockTools.GetToken();
       var httpClient = new HttpClient();
       // The same token and client serve both requests, so the earnings and dividend calls must run
       // in this order.
-      var Uri = new Uri(string.Format(StockTools.URL_Prefix + "GetROR" + "?secretKey=" + UITools.APISecretKey + "&token=" + rtoken.token + "&bGetAll=" + "false", string.Empty));
+      var uri = new Uri(string.Format(StockTools.URL_Prefix + "GetROR" + "?secretKey=" + UITools.APISecretKey + "&token=" + loginData.token + "&bGetAll=" + "false", string.Empty));
       
       try
       {
-        var response = await httpClient.GetAsync(Uri);
+        var response = await httpClient.GetAsync(uri);
         if (response.IsSuccessStatusCode)
         {
-          DP = Newtonsoft.Json.JsonConvert.DeserializeObject<UIROR>(await response.Content.ReadAsStringAsync());
-          // A null DP skips this branch, but the else then reads DP.error and throws into the
+          ror = Newtonsoft.Json.JsonConvert.DeserializeObject<UIROR>(await response.Content.ReadAsStringAsync());
+          // A null ror skips this branch, but the else then reads ror.error and throws into the
           // catch below, giving code -1.
-          if (DP?.error.errorCode == 0)
+          if (ror?.error.errorCode == 0)
           {
             // Assumes the service lists weekly earnings in time order, so Last() is the latest. An
             // empty list throws and lands in the catch.
-            EarningVal = "$" + DP.WeeklyEarnings.Last().Earning.ToString();
+            EarningVal = "$" + ror.WeeklyEarnings.Last().Earning.ToString();
           }
           else
           {
-            retVal.errorCode = DP.error.errorCode;
-            retVal.errorMessage = DP.error.errorMessage;
+            retVal.errorCode = ror.error.errorCode;
+            retVal.errorMessage = ror.error.errorMessage;
             EarningVal = $"$0.00";
           }
         }
@@ -88,26 +88,26 @@ namespace MyStock.ViewModels
           retVal.errorMessage = "retreiving Earnings data";
         }
       }
-      catch (Exception ex2)
+      catch (Exception ex)
       {
         EarningVal = $"$0.0";
         retVal.errorCode = -1;
-        retVal.errorMessage = ex2.Message;
+        retVal.errorMessage = ex.Message;
       }
 
       // dividend
       string sReviewDate = DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd");
-      var str = StockTools.URL_Prefix + "ListTrans" + "?secretKey=" + UITools.APISecretKey+ "&token=" + rtoken.token + "&reviewDate=" + sReviewDate;
-      Uri = new Uri(string.Format(str, string.Empty));
+      var str = StockTools.URL_Prefix + "ListTrans" + "?secretKey=" + UITools.APISecretKey+ "&token=" + loginData.token + "&reviewDate=" + sReviewDate;
+      uri = new Uri(string.Format(str, string.Empty));
       try
       {
-        var response = await httpClient.GetAsync(Uri);
+        var response = await httpClient.GetAsync(uri);
         if (response.IsSuccessStatusCode)
         {
-          var DP2 = JsonConvert.DeserializeObject<UIStockTrans>(await response.Content.ReadAsStringAsync());
-          if (DP2?.error.errorCode == 0)
+          var stockTrans = JsonConvert.DeserializeObject<UIStockTrans>(await response.Content.ReadAsStringAsync());
+          if (stockTrans?.error.errorCode == 0)
           {
-            var dsublist = (DP2.dividends == null) ? new List<UIDividend>() : DP2.dividends;
+            var dsublist = (stockTrans.dividends == null) ? new List<UIDividend>() : stockTrans.dividends;
 
             if (dsublist.Count > 3)
               dsublist.RemoveRange(0, dsublist.Count - 3);
@@ -138,8 +138,8 @@ namespace MyStock.ViewModels
           }
           else
           {
-            retVal.errorCode = DP2.error.errorCode;
-            retVal.errorMessage = DP2?.error?.errorMessage ?? "";
+            retVal.errorCode = stockTrans.error.errorCode;
+            retVal.errorMessage = stockTrans?.error?.errorMessage ?? "";
           }
 
         }
@@ -150,10 +150,10 @@ namespace MyStock.ViewModels
           retVal.errorMessage = "retreiving Dividends data";
         }
       }
-      catch (Exception ex3)
+      catch (Exception ex)
       {
         retVal.errorCode = -4;
-        retVal.errorMessage = ex3.Message;
+        retVal.errorMessage = ex.Message;
       }
       return retVal;
     }
