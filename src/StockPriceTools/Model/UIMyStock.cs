@@ -106,18 +106,18 @@ namespace StockPriceTools.Model
             ROR = 0.0;
         }
 
-        public ROREntry(string _account, bool _bRelealized, bool _bYTD)
+        public ROREntry(string _account, bool _bRealized, bool _bYTD)
         {
             Account = _account;
-            BRealized = _bRelealized;
+            BRealized = _bRealized;
             BYTD = _bYTD;
             ROR = 0.0;
         }
 
-        public ROREntry(string _account, bool _bRelealized, bool _bYTD, double _ror)
+        public ROREntry(string _account, bool _bRealized, bool _bYTD, double _ror)
         {
             Account = _account;
-            BRealized = _bRelealized;
+            BRealized = _bRealized;
             BYTD = _bYTD;
             ROR = _ror;
         }
@@ -411,7 +411,7 @@ namespace StockPriceTools.Model
         public string SellAdvice { get; set; }
         public int SellHeaderDays { get; set; }
 
-        public TodaysSells(string sticker, string sMarket, double dprice, double dvolume, DateTime dBuyDate, double dtarget, string saccount, string sowner, double dyesterdayHigh, string sbuyAdvice, DateTime adate, int iSellHeaderDays, double dyield)
+        public TodaysSells(string sticker, string sMarket, double dprice, double dvolume, DateTime dBuyDate, double dtarget, string saccount, string sowner, double dyesterdayHigh, string ssellAdvice, DateTime adate, int iSellHeaderDays, double dyield)
         {
             Id = Guid.NewGuid().ToString();
             Ticker = sticker;
@@ -425,7 +425,7 @@ namespace StockPriceTools.Model
             Owner = sowner;
             YesterdayHigh = dyesterdayHigh;
             AdviceDate = adate;
-            SellAdvice = sbuyAdvice;
+            SellAdvice = ssellAdvice;
             SellHeaderDays = iSellHeaderDays;
             Yield = dyield;
         }
